@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace SYVODEX.Residente.Win.Tools
 {

@@ -14,7 +14,7 @@ namespace SYVODEX.Residente.Win.Tools
                 if (usuario.Length == 0) return false;
                 if (clave.Length == 0) return false;
                 UsuarioActivo ua = UsuarioActivo.Instance;
-                ua.usuario = Usuario.ValidarUsuario(usuario, clave);
+                ua.usuario = Core.Usuario.ValidarUsuario(usuario, clave);
                 if (ua.usuario == null) return false;
                 if (ua.usuario.idSession == "F") return false;
                 return true;
