@@ -544,11 +544,9 @@ namespace SYVODEX.Residente.Core
                     else
                         break;
                 } while (++index < 5);
-                // Uses the same message text as CheckOperacionesRemotas. Check the call stack or
-                // InnerException to tell which call failed.
                 if (index == 5 && exception != null)
                 {
-                    throw new Exception("Error al buscar operaciones remotas.", exception);
+                    throw new Exception("Error al concluir operación remota.", exception);
                 }
             }
             catch

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Linq;
+using System.Security;
 
 namespace SYVODEX.Residente.Win.Tools
 {
@@ -105,9 +106,7 @@ namespace SYVODEX.Residente.Win.Tools
 
             foreach (object okey in ConfigurationManager.AppSettings)
             {
-                // Keys and values are written unescaped, so a value holding < or & produces XML
-                // that does not parse.
-                sb.AppendFormat("<key><Nombre>{0}</Nombre><Valor>{1}</Valor></key>", okey.ToString(), ConfigurationManager.AppSettings[okey.ToString()]);
+                sb.AppendFormat("<key><Nombre>{0}</Nombre><Valor>{1}</Valor></key>", SecurityElement.Escape(okey.ToString()), SecurityElement.Escape(ConfigurationManager.AppSettings[okey.ToString()]));
             }
 
             return sb.Append("</appSettings>").ToString();
@@ -122,7 +121,7 @@ namespace SYVODEX.Residente.Win.Tools
             foreach (object okey in ConfigurationManager.AppSettings)
             {
                 if (okey.ToString() == "userApp" || okey.ToString() == "passApp")
-                    sb.AppendFormat("<key><Nombre>{0}</Nombre><Valor>{1}</Valor></key>", okey.ToString(), ConfigurationManager.AppSettings[okey.ToString()]);
+                    sb.AppendFormat("<key><Nombre>{0}</Nombre><Valor>{1}</Valor></key>", SecurityElement.Escape(okey.ToString()), SecurityElement.Escape(ConfigurationManager.AppSettings[okey.ToString()]));
             }
 
             return sb.Append("</appSettings>").ToString();
