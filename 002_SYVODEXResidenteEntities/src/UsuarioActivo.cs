@@ -8,7 +8,7 @@ namespace SYVODEX.Residente.Entities
     {
         private static readonly UsuarioActivo _instance = new UsuarioActivo();
 
-        public Usuario usuario { get; set; }
+        public Usuario usuario { get; set; } = new Usuario();
 
         public static UsuarioActivo Instance
         {

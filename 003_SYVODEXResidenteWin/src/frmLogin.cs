@@ -44,7 +44,7 @@ namespace SYVODEX.Residente.Win
             {
                 btnIngresar.Enabled = false;
                 // The button is disabled for the whole attempt so a second click cannot start a
-                // second login; if an exception reaches the catch below, it stays disabled.
+                // second login; the catch below enables it again.
                 if (validarUsuario())
                 {
                     c.Add("Inicio de sesión con el usuario: " + txtUsuario.Text);
@@ -106,6 +106,7 @@ namespace SYVODEX.Residente.Win
                 log.EscribirLog(ex);
                 c.Add(ex.Message);
                 lblError.Text = "Error en el ingreso: " + ex.Message;
+                btnIngresar.Enabled = true;
             }
         }
 
