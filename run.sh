@@ -26,6 +26,11 @@ pantalla=""
 [ -n "$DISPLAY" ] || pantalla="xvfb-run -a"
 case "$1" in
     test) $pantalla dotnet test SYVODEXResidente.slnx --no-build ;;
-    start) $pantalla mono 003_SYVODEXResidenteWin/bin/Debug/net48/SYVODEX.Residente.Win.exe ;;
+    start)
+        # Mono names another process after its runtime's file: the runtime under the program's
+        # name lets a second copy find the first by ProcessNameResidente.
+        programa=003_SYVODEXResidenteWin/bin/Debug/net48/SYVODEX.Residente.Win
+        [ -e "$programa" ] || cp "$(readlink -f "$(command -v mono)")" "$programa"
+        $pantalla "$programa" "$programa.exe" ;;
     *) echo "uso: bash run.sh test|start"; exit 2 ;;
 esac
