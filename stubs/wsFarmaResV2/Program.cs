@@ -6,7 +6,6 @@ using System.Configuration;
 using System.IO;
 using System.Net;
 using System.ServiceModel;
-using System.Threading;
 
 namespace wsFarmaResV2.Stub
 {
@@ -17,7 +16,7 @@ namespace wsFarmaResV2.Stub
             string urlBase = ConfigurationManager.AppSettings["urlBase"];
             string carpeta = AppDomain.CurrentDomain.BaseDirectory;
             ServiceHost host = new ServiceHost(new Servicio(carpeta));
-            host.AddServiceEndpoint(typeof(IwsFarmaResV2), new BasicHttpBinding() { MaxReceivedMessageSize = 1 << 24 }, urlBase + "wsFarmaResV2.asmx");
+            host.AddServiceEndpoint(typeof(IwsFarmaResV2), new BasicHttpBinding(), urlBase + "wsFarmaResV2.asmx");
             host.AddServiceEndpoint(typeof(IWSFarmaRes), new BasicHttpBinding(), urlBase + "WSFarmaRes.asmx");
             host.Open();
 

@@ -2,6 +2,7 @@
 // datos.xml beside the program (users, versions, remote operations). What a run changes (sessions,
 // access records, configurations, operations done) is written to datos.estado.xml.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -176,7 +177,7 @@ namespace wsFarmaResV2.Stub
         /// <summary>
         /// A copy of the rows in a DataSet of their own, with the table's columns and types.
         /// </summary>
-        private DataSet Resultado(string tabla, System.Collections.Generic.IEnumerable<DataRow> filas)
+        private DataSet Resultado(string tabla, IEnumerable<DataRow> filas)
         {
             DataSet resultado = new DataSet("datos");
             DataTable copia = datos.Tables[tabla].Clone();
