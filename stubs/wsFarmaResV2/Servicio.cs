@@ -85,8 +85,9 @@ namespace wsFarmaResV2.Stub
 
         public string LogOut_Usuario(string nombreUsuario, string clave, string idSession)
         {
-            DataRow sesion = datos.Tables["Sesiones"].Select().FirstOrDefault(s => s["idSession"].ToString() == idSession && (bool)s["abierta"] && (string)s["nombreUsuario"] == nombreUsuario);
-            if (sesion == null || !ValidarClave(nombreUsuario, clave))
+            int id;
+            DataRow sesion = int.TryParse(idSession, out id) ? SesionAbierta(id) : null;
+            if (sesion == null || (string)sesion["nombreUsuario"] != nombreUsuario || !ValidarClave(nombreUsuario, clave))
                 return "F";
             sesion["abierta"] = false;
             Guardar();
@@ -95,7 +96,7 @@ namespace wsFarmaResV2.Stub
 
         public bool VerificaSesionUsuario(int idSession, bool residenteNet)
         {
-            return datos.Tables["Sesiones"].Select().Any(s => (int)s["idSession"] == idSession && (bool)s["abierta"]);
+            return SesionAbierta(idSession) != null;
         }
 
         public DataSet getLastVersionResidenteNet()
@@ -166,9 +167,14 @@ namespace wsFarmaResV2.Stub
             return datos.Tables["Usuarios"].Select().Any(u => (string)u["nombreUsuario"] == nombreUsuario && (string)u["clave"] == clave);
         }
 
+        private DataRow SesionAbierta(int idSession)
+        {
+            return datos.Tables["Sesiones"].Select().FirstOrDefault(s => (int)s["idSession"] == idSession && (bool)s["abierta"]);
+        }
+
         private string UsuarioDeSesion(int idSession)
         {
-            DataRow sesion = datos.Tables["Sesiones"].Select().FirstOrDefault(s => (int)s["idSession"] == idSession && (bool)s["abierta"]);
+            DataRow sesion = SesionAbierta(idSession);
             if (sesion == null)
                 throw new FaultException("La sesión " + idSession + " no está abierta.");
             return (string)sesion["nombreUsuario"];

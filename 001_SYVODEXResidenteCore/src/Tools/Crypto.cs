@@ -13,12 +13,14 @@ namespace SYVODEX.Residente.Core.Tools
     {
         private static readonly byte[] sal = Encoding.UTF8.GetBytes("SYVODEX.Residente.Sal");
         private static readonly byte[] claves = new Rfc2898DeriveBytes("SYVODEX.Residente.Win", sal, 10000).GetBytes(64);
+        private static readonly byte[] claveCifrado = claves.Take(32).ToArray();
+        private static readonly byte[] claveSello = claves.Skip(32).ToArray();
 
         public static string Encrypt(string texto)
         {
             using (Aes aes = Aes.Create())
             {
-                aes.Key = claves.Take(32).ToArray();
+                aes.Key = claveCifrado;
                 aes.GenerateIV();
                 byte[] plano = Encoding.UTF8.GetBytes(texto);
                 byte[] cifrado;
@@ -39,7 +41,7 @@ namespace SYVODEX.Residente.Core.Tools
                 throw new CryptographicException("El texto cifrado no es válido.");
             using (Aes aes = Aes.Create())
             {
-                aes.Key = claves.Take(32).ToArray();
+                aes.Key = claveCifrado;
                 aes.IV = datos.Take(16).ToArray();
                 using (ICryptoTransform descifrador = aes.CreateDecryptor())
                     return Encoding.UTF8.GetString(descifrador.TransformFinalBlock(datos, 16, datos.Length - 16));
@@ -61,7 +63,7 @@ namespace SYVODEX.Residente.Core.Tools
 
         private static byte[] Sello(byte[] datos)
         {
-            using (HMACSHA256 hmac = new HMACSHA256(claves.Skip(32).ToArray()))
+            using (HMACSHA256 hmac = new HMACSHA256(claveSello))
                 return hmac.ComputeHash(datos);
         }
     }
