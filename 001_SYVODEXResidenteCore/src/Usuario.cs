@@ -111,7 +111,7 @@ namespace SYVODEX.Residente.Core
                     result = oldProdProxy.LogOut_Usuario(usr.NombreUsuario, usr.ClaveAcceso, usr.idSession);
                     break;
                 case "OLD_TEST":
-                    wsFarmaResV2_Test.wsFarmaResV2 oldTestProxy = new wsFarmaResV2_Test.wsFarmaResV2();
+                    test.elrilio.wsFarmaRes.WSFarmaRes oldTestProxy = new test.elrilio.wsFarmaRes.WSFarmaRes();
                     result = oldTestProxy.LogOut_Usuario(usr.NombreUsuario, usr.ClaveAcceso, usr.idSession);
                     break;
 
@@ -135,6 +135,8 @@ namespace SYVODEX.Residente.Core
                     data = proxyProd.BuscarFarmaciaPorIdLog(idLog, true);
                     break;
                 case "TEST":
+                    wsFarmaResV2_Test.wsFarmaResV2 proxyTest = new wsFarmaResV2_Test.wsFarmaResV2();
+                    data = proxyTest.BuscarFarmaciaPorIdLog(idLog, true);
                     break;
                 case "LOCAL":
                     wsFarmaResV2_Local.wsFarmaResV2 proxyLocal = new wsFarmaResV2_Local.wsFarmaResV2();

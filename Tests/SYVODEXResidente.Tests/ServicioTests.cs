@@ -85,11 +85,17 @@ namespace SYVODEX.Residente.Tests
         [Fact]
         public void ServicioAnteriorYServicioDesconocido()
         {
+            string urlTest = ConfigurationManager.AppSettings["urlWsFarmaResV2_Test"];
             try
             {
                 Configuracion.UpdateConfiguracion("activeService", "OLD_PROD");
                 Assert.True(Sesion() > 0);
                 Assert.Empty(AppVersion.AgentVersionCheck().Tables);
+
+                // With OLD_TEST the log-out goes to the old test service that opened the session.
+                Configuracion.UpdateConfiguracion("activeService", "OLD_TEST");
+                Configuracion.UpdateConfiguracion("urlWsFarmaResV2_Test", "http://127.0.0.1:1/wsFarmaResV2.asmx");
+                Assert.Equal("T", Usuario.LogOut(Usuario.ValidarUsuario("farmacia1", "clave1")));
 
                 Configuracion.UpdateConfiguracion("activeService", "NINGUNO");
                 Exception error = Assert.Throws<Exception>(() => Usuario.ValidarUsuario("farmacia1", "clave1"));
@@ -99,6 +105,7 @@ namespace SYVODEX.Residente.Tests
             finally
             {
                 Configuracion.UpdateConfiguracion("activeService", "LOCAL");
+                Configuracion.UpdateConfiguracion("urlWsFarmaResV2_Test", urlTest);
             }
         }
 
