@@ -64,6 +64,7 @@ namespace SYVODEX.Residente.Win
                     {
                         var path = processesOld[0].MainModule.FileName.Replace(processesOld[0].MainModule.ModuleName, "");
                         processesOld[0].Kill();
+                        processesOld[0].WaitForExit();
                         Process.Start(path + (path.Substring(path.Length - 1) == "\\" ? "" : "\\") + "Uninstall.exe", "-s");
                     }
                     catch (Exception ex)
@@ -138,7 +139,8 @@ namespace SYVODEX.Residente.Win
                 output1.Add(ex.Message);
                 this.Hide();
                 MessageBox.Show("Error al establecer conexión con el servicio" + Environment.NewLine + ex.Message, "Error Crítico", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                Application.Run(new frmLogin());
+                frmLogin frm = new frmLogin();
+                frm.Show();
             }
             catch (Exception ex)
             {

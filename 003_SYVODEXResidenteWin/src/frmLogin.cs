@@ -89,6 +89,7 @@ namespace SYVODEX.Residente.Win
                         c.Add("Se cierra la aplicación.");
                         SaveLog();
                         Application.Exit();
+                        return;
                     }
 
                     // Hiding rather than closing keeps FormClosed from firing, since that handler

@@ -94,6 +94,32 @@ namespace SYVODEX.Residente.Tests
             Assert.False(Application.OpenForms.OfType<frmLogin>().Any());
         }
 
+        /// <summary>
+        /// A first start, in a domain of its own where nobody has signed in yet.
+        /// </summary>
+        private static void PrimerInicio()
+        {
+            ConfiguracionMono.Asegurar();
+            Configuracion.UpdateConfiguracion("userApp", "");
+            Configuracion.UpdateConfiguracion("passApp", "");
+            Arrancar();
+            Assert.True(Application.OpenForms.OfType<frmLogin>().Any());
+        }
+
+        [Fact]
+        public void PrimerInicioSinDatosMuestraElLogin()
+        {
+            AppDomain dominio = AppDomain.CreateDomain("PrimerInicio", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                dominio.DoCallBack(PrimerInicio);
+            }
+            finally
+            {
+                AppDomain.Unload(dominio);
+            }
+        }
+
         [Fact]
         public void InicioSinDatosValidosMuestraElLogin()
         {

@@ -15,7 +15,7 @@ namespace SYVODEX.Residente.Win.Tools
             {
                 if (compression < 0 || compression > 9) throw new ArgumentException("Tasa de compresión no válida.");
 
-                if (!Directory.Exists(new FileInfo(path).Directory.ToString()))
+                if (!Directory.Exists(path))
                     throw new ArgumentException("El directorio de compresión " + path + " no existe.");
 
                 foreach (string archivo in filesToZip)

@@ -30,7 +30,7 @@ namespace SYVODEX.Residente.Win.Tools
 
         public void Add(String mensaje)
         {
-            if (!(ultimoMensaje.mensaje == mensaje && DateTime.Now.Subtract(ultimoMensaje.fechaHora.Value).Minutes <= 2))
+            if (!(ultimoMensaje.mensaje == mensaje && DateTime.Now.Subtract(ultimoMensaje.fechaHora.Value).TotalMinutes <= 2))
             {
                 ultimoMensaje = new MensajeConsola(mensaje);
                 listado.Add(DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " - " + mensaje);
